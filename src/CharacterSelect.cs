@@ -90,12 +90,12 @@ public class CharacterSelect : MonoBehaviour
             //Only show this modal if in game.
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Main")
             {
-                Feedback.ShowPopup("Your changes will take effect after you respawn.", 1.0f);
+                IngameFeedback.instance.ShowFeedback("Your changes will take effect after you respawn.", 1.0f);
             }
         }
         else
         {
-            Feedback.ShowPopup("Requirement:\nRank " + levelReq, 1.0f);
+            IngameFeedback.instance.ShowFeedback("Requirement:\nRank " + levelReq, 1.0f);
         }
     }
 }

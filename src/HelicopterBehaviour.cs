@@ -235,6 +235,8 @@ public class HelicopterBehaviour: Photon.MonoBehaviour
 		// Layer 2 is Unity's Ignore Raycast layer, so the aim and ground rays skip the
 		// helicopter's own colliders while it is driven.
 		gameObject.layer = 2;
+		if (RoomMultiplayerMenu.instance.ActiveVehicles.Find(v => v.name == kind.name) == null)
+			RoomMultiplayerMenu.instance.ActiveVehicles.Add(kind);
 		GetComponent<AudioSource>().Play();
 		GetComponent<AudioSource>().pitch = 0f;
     }
@@ -244,7 +246,7 @@ public class HelicopterBehaviour: Photon.MonoBehaviour
 		{	
 			GameResources.instance.CursorLocked = true;
 			VehicleDetector.instance.GetComponentInParent<PlayerNetworkController>().vehicleTransitionTimer = 0;
-			VehicleDetector.instance.mode = CameraMode.FPS;
+			VehicleDetector.instance.mode = CameraMode.Player;
 			VehicleDetector.instance.transform.localPosition = VehicleDetector.instance.OriginalPos;
 			// The exit spot is 2 units up and 5 units to the helicopter's left; the RPC below
 			// sends the same spot so other clients and late joiners agree.

@@ -268,6 +268,8 @@ public class VehicleBehaviour : Photon.MonoBehaviour
         EnterTimer = 0;
         Settings.instance.Sensitivity = 0;
         SetLayerReprocically(transform, 2);
+        if (RoomMultiplayerMenu.instance.ActiveVehicles.Find(v => v.name == kind.name) == null)
+            RoomMultiplayerMenu.instance.ActiveVehicles.Add(kind);
 
         photonView.RPC("NetStartEngine",PhotonTargets.AllBuffered);
     }
@@ -297,14 +299,14 @@ public class VehicleBehaviour : Photon.MonoBehaviour
         {
         
             VehicleDetector.instance.GetComponentInParent<PlayerNetworkController>().vehicleTransitionTimer = 0;
-            VehicleDetector.instance.mode = CameraMode.FPS;
+            VehicleDetector.instance.mode = CameraMode.Player;
             VehicleDetector.instance.transform.localPosition = VehicleDetector.instance.OriginalPos;
             VehicleDetector.instance.controller.gameObject.transform.position = this.transform.position - transform.right * 5f;
             VehicleDetector.instance.controller.enabled = true;
             VehicleDetector.instance.transform.rotation = VehicleDetector.instance.controller.transform.rotation;
             VehicleDetector.instance.GetComponent<FPSMouseLook>().enabled = true;
             IsBeingDriven = false;
-            VehicleDetector.instance.transform.GetComponentInParent<PlayerNetworkController>().photonView.RPC("TeleportPosition", PhotonTargets.AllBuffered, transform.position + Vector3.up*2 - transform.right*5);
+            VehicleDetector.instance.transform.GetComponentInParent<PlayerNetworkController>().photonView.RPC("TeleportPosition", PhotonTargets.AllBuffered, transform.position - transform.right*5);
             
             GameResources.instance.CursorLocked = true;
             AmmoDisplay.instance.CurrentVehicle = null;

@@ -64,13 +64,13 @@ public class WeaponSlot : MonoBehaviour, IPointerClickHandler {
 	{
 		// At this count only weapons already in the loadout may be clicked, which lets them be
 		// removed.
-		if(ConnectMenu.instance.Loadout.Count == 22)
+		if(ConnectMenu.instance.Loadout.Count == 3)
 		{
 			Weapon current = ConnectMenu.instance.Loadout.Find(w => w.Name == weapon.Name);
 			
 			if(current == null)
 			{
-				Feedback.ShowPopup("You can't equip more than 3 weapons at the same time!", 4f);
+				IngameFeedback.instance.ShowFeedback("You can't equip more than 3 weapons at the same time!", 4f);
 				return;
 			}
 		}
@@ -94,14 +94,14 @@ public class WeaponSlot : MonoBehaviour, IPointerClickHandler {
 			else
 			{
 				if(!weapon.IsUnlocked)
-					Feedback.ShowPopup("Requirement:\nRank " + GetComponent<LevelRequirement>().Level, 1f);
+					IngameFeedback.instance.ShowFeedback("Requirement:\nRank " + GetComponent<LevelRequirement>().Level, 1f);
 				
 				Debug.Log("Weapon is null or is locked");
 			}
 		}
 		else
 		{
-			Feedback.ShowPopup("Requirement:\n" + GetComponent<DemoRequirement>().Requirement, 1f);
+			IngameFeedback.instance.ShowFeedback("Requirement:\n" + GetComponent<DemoRequirement>().Requirement, 1f);
 		}
 	}
 }
