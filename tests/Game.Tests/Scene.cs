@@ -23,12 +23,19 @@ static class Scene
         return h;
     }
 
+    /// <summary>An inactive scene object: components added and fields set before it is activated wake then.</summary>
+    public static GameObject Obj(string name = "Object", Transform parent = null)
+    {
+        var g = new GameObject(name);
+        g.SetActive(false);
+        if (parent != null) g.transform.parent = parent;
+        return g;
+    }
+
     /// <summary>A new object holding T, its fields set before it wakes.</summary>
     public static T Make<T>(Action<T> set = null, Transform parent = null) where T : Component, new()
     {
-        var g = new GameObject(typeof(T).Name);
-        g.SetActive(false);
-        if (parent != null) g.transform.parent = parent;
+        GameObject g = Obj(typeof(T).Name, parent);
         T c = g.AddComponent<T>();
         set?.Invoke(c);
         g.SetActive(true);
@@ -46,7 +53,7 @@ static class Scene
     public static void Singletons(int level = 1)
     {
         Make<GameResources>(r => r.RankSprites = new[] { new Sprite(), new Sprite(), new Sprite() });
-        Make<RoomMultiplayerMenu>(m => { m.team_1.teamName = "Red"; m.team_2.teamName = "Blue"; });
+        Make<RoomMultiplayerMenu>(m => { m.team_1 = new Team { teamName = "Red" }; m.team_2 = new Team { teamName = "Blue" }; });
         Make<Authentication>(a => a.MyAccount = new Account { username = "Ann", level = level, kills = 4, deaths = 2, experience = 50 });
         Make<ConnectMenu>();
         Make<Settings>();
