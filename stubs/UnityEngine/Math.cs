@@ -67,7 +67,7 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
-        static float Wrap(float a) { a %= 360f; return a < 0 ? a + 360f : a; }
+        static float Wrap(float a) { a %= 360f; if (a < 0) a += 360f; return a > 359.999f ? 0 : a; }
 
         public static Quaternion LookRotation(Vector3 forward)
         {
