@@ -34,7 +34,7 @@ namespace Photon
     }
 }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, AllBuffered }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
@@ -43,7 +43,6 @@ public struct PhotonMessageInfo { }
 
 public class Room
 {
-    public string name;
     public ExitGames.Client.Photon.Hashtable customProperties = new ExitGames.Client.Photon.Hashtable();
 }
 
@@ -65,8 +64,6 @@ public class PhotonPlayer
             else customProperties[p.Key] = p.Value;
         }
     }
-
-    public override string ToString() => $"#{ID:00} '{name}'";
 }
 
 /// <summary>Values are read back in the order they were sent.</summary>
@@ -143,7 +140,7 @@ public static class PhotonNetwork
     {
         players.Clear();
         lastViewID = lastPlayerID = 0;
-        room = new Room { name = "Room" };
+        room = new Room();
         room.customProperties = roomProperties ?? room.customProperties;
         player = Join(playerName, playerProperties);
         player.isMasterClient = true;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, E, Tab, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9 }
+    public enum KeyCode { E, Tab, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9 }
 
     /// <summary>A key pressed by the host is "down" during the next frame only; mouse buttons and
     /// axes hold until the host changes them.</summary>
@@ -195,7 +195,7 @@ namespace UnityEngine
     }
 
     public class GUISkin : Object { }
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum ScaleMode { StretchToFill }
 
     /// <summary>Keeps what the current OnGUI pass drew: a rectangle and its text or texture.</summary>
     public static class GUI
@@ -217,8 +217,8 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorLockMode { None, Locked }
+    public enum CursorMode { Auto }
 
     public static class Cursor
     {

@@ -26,8 +26,8 @@ public class DrivingTests
         copy.photonView.owner = PhotonNetwork.AddPlayer("Bob", null);
         Scene.Frames(1);
         var stream = new PhotonStream(true, null);
-        owner.SendMessageTo("OnPhotonSerializeView", stream);
-        copy.SendMessageTo("OnPhotonSerializeView", new PhotonStream(false, stream.ToArray()));
+        ((dynamic)owner).OnPhotonSerializeView(stream, default(PhotonMessageInfo));
+        ((dynamic)copy).OnPhotonSerializeView(new PhotonStream(false, stream.ToArray()), default(PhotonMessageInfo));
         return copy;
     }
 
@@ -201,10 +201,4 @@ public class DrivingTests
         Object.FindObjectsOfType<PlayerSync>()[0].InitPlayersInVehicleList(new[] { 4242, 1, me.photonView.viewID, tank.photonView.viewID, 77 });
         Assert.False(me.Body.activeSelf);
     }
-}
-
-static class Serialize
-{
-    public static void SendMessageTo(this Photon.MonoBehaviour b, string method, PhotonStream stream) =>
-        b.GetType().GetMethod(method).Invoke(b, new object[] { stream, default(PhotonMessageInfo) });
 }

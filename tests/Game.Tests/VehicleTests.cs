@@ -85,19 +85,15 @@ public class VehicleTests
     [InlineData(true, true)]
     public void OnlyTheTeamEntersUnlessStealingIsOn(bool stealing, bool enters)
     {
-        World.New();
-        RoomMultiplayerMenu.instance.AllowVehicleStealing = stealing;
-        VehicleBehaviour tank = Facing<VehicleBehaviour>("Tank", 5, "Blue");
-        World.PressE();
-        Assert.Equal(enters, tank.IsBeingDriven);
-        Assert.Equal(stealing ? "Red" : "Blue", tank.teamName);
-
-        World.New();
-        RoomMultiplayerMenu.instance.AllowVehicleStealing = stealing;
-        HelicopterBehaviour heli = Facing<HelicopterBehaviour>("Heli", 5, "Blue");
-        World.PressE();
-        Assert.Equal(enters, heli.IsBeingDriven);
-        Assert.Equal(stealing ? "Red" : "Blue", heli.teamName);
+        foreach (string prefab in new[] { "Tank", "Heli" })
+        {
+            World.New();
+            RoomMultiplayerMenu.instance.AllowVehicleStealing = stealing;
+            dynamic v = prefab == "Tank" ? Facing<VehicleBehaviour>(prefab, 5, "Blue") : Facing<HelicopterBehaviour>(prefab, 5, "Blue");
+            World.PressE();
+            Assert.Equal(enters, (bool)v.IsBeingDriven);
+            Assert.Equal(stealing ? "Red" : "Blue", (string)v.teamName);
+        }
         Assert.Equal(enters ? CameraMode.HelicopterChase : CameraMode.Player, VehicleDetector.instance.mode);
     }
 
