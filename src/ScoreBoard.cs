@@ -21,11 +21,11 @@ public class ScoreBoard : MonoBehaviour
     {
         GameObject row = Instantiate(rowPrefab, content.position, content.rotation);
         row.transform.parent = content;
-        Text[] texts = row.GetComponentsInChildren<Text>();
+        Text[] texts = row.GetComponentsInChildren<Text>(true);
         texts[0].text = name;
         texts[1].text = kills;
         texts[2].text = deaths;
         texts[3].text = ping;
-        row.GetComponentInChildren<Image>().sprite = GameResources.instance.GetRankSpriteByLevel(level);
+        row.GetComponentInChildren<Image>(true).sprite = GameResources.instance.GetRankSpriteByLevel(level);
     }
 }

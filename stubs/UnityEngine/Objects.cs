@@ -176,27 +176,28 @@ namespace UnityEngine
             return default;
         }
 
-        /// <summary>Self first, then active children, depth first.</summary>
-        public T GetComponentInChildren<T>()
+        /// <summary>Self first, then children, depth first; inactive objects only when includeInactive.</summary>
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            if (!activeInHierarchy) return default;
+            if (!includeInactive && !activeInHierarchy) return default;
             T found = GetComponent<T>();
             if (found != null) return found;
             foreach (Transform child in transform.children)
             {
-                found = child.gameObject.GetComponentInChildren<T>();
+                found = child.gameObject.GetComponentInChildren<T>(includeInactive);
                 if (found != null) return found;
             }
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
+            if (!includeInactive && !activeInHierarchy) return found.ToArray();
             foreach (Component c in components)
                 if (c is T t) found.Add(t);
             foreach (Transform child in transform.children)
-                if (child.gameObject.activeSelf) found.AddRange(child.gameObject.GetComponentsInChildren<T>());
+                found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
             return found.ToArray();
         }
     }
@@ -209,8 +210,8 @@ namespace UnityEngine
         public override string name { get => attachedTo.name; set => attachedTo.name = value; }
         public T GetComponent<T>() => attachedTo.GetComponent<T>();
         public T GetComponentInParent<T>() => attachedTo.GetComponentInParent<T>();
-        public T GetComponentInChildren<T>() => attachedTo.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>() => attachedTo.GetComponentsInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => attachedTo.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => attachedTo.GetComponentsInChildren<T>(includeInactive);
     }
 
     /// <summary>Position and rotation relative to the parent; scale is ignored.</summary>

@@ -20,16 +20,19 @@ public class MatchScreenTests
         PhotonNetwork.AddPlayer("Bob", Scene.Props("TeamName", "Blue", "Kills", 3, "Deaths", 1, "level", 2, "Ping", 40));
         PhotonNetwork.AddPlayer("Spec", Scene.Props("TeamName", "Spectators", "Kills", 0, "Deaths", 0, "level", 1, "Ping", 9));
         PhotonNetwork.AddPlayer("NoLevel", Scene.Props("TeamName", "Blue", "Kills", 0, "Deaths", 0, "Ping", 9));
-        GameObject row = Row();
+        GameObject row = Row(), scores = new GameObject("Scores"), scoresDM = new GameObject("ScoresDM");
+        Transform teamA = new GameObject("A").transform, teamB = new GameObject("B").transform, list = new GameObject("List").transform;
+        teamA.parent = teamB.parent = scores.transform;
+        list.parent = scoresDM.transform;
         ScoreBoard board = Scene.Make<ScoreBoard>(b =>
         {
-            b.TeamAContent = new GameObject("A").transform; b.TeamBContent = new GameObject("B").transform;
+            b.TeamAContent = teamA; b.TeamBContent = teamB;
             b.TeamAName = Scene.Text(); b.TeamBName = Scene.Text(); b.PlayerSlot = row;
         });
-        ScoreboardDM dm = Scene.Make<ScoreboardDM>(b => { b.ScrollContent = new GameObject("List").transform; b.PlayerSlot = row; });
+        ScoreboardDM dm = Scene.Make<ScoreboardDM>(b => { b.ScrollContent = list; b.PlayerSlot = row; });
         return Scene.Make<IngameInterface>(i =>
         {
-            i.Menu = new GameObject("Menu"); i.Scores = new GameObject("Scores"); i.ScoresDM = new GameObject("ScoresDM");
+            i.Menu = new GameObject("Menu"); i.Scores = scores; i.ScoresDM = scoresDM;
             i.Settings = new GameObject("Settings"); i.TimeAndScoresTDM = new GameObject("TDM"); i.TimeAndScoresDM = new GameObject("DM");
             i.WinScreen = new GameObject("Win"); i.ScoreBoard = board; i.DMBoard = dm; i.WinText = Scene.Text();
         });
@@ -59,10 +62,13 @@ public class MatchScreenTests
         Scene.Frames(1);
         Assert.Equal("0000100", Shown(i));
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        PhotonNetwork.AddPlayer("Cy", Scene.Props("TeamName", "Red", "Kills", 2, "Deaths", 5, "level", 2, "Ping", 70));
         Input.Press(KeyCode.Tab);
         Scene.Frames(1);
         Assert.Equal("1100000", Shown(i));
         Assert.True(RoomMultiplayerMenu.instance.isPaused);
+        Assert.Equal(new[] { "Me", "0", "0", "30", "Cy", "2", "5", "70" }, i.ScoreBoard.TeamAContent.GetComponentsInChildren<Text>().Select(t => t.text));
+        Assert.Equal(new[] { 1, 2 }, i.ScoreBoard.TeamAContent.GetComponentsInChildren<Image>().Select(m => System.Array.IndexOf(GameResources.instance.RankSprites, m.sprite)));
     }
 
     [Theory]
