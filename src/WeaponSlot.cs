@@ -88,7 +88,7 @@ public class WeaponSlot : MonoBehaviour, IPointerClickHandler {
 				else
 				{
 					IsSelected = false;
-					ConnectMenu.instance.Loadout.Remove(weapon);
+					ConnectMenu.instance.Loadout.RemoveAll(w => w.Name == weapon.Name);
 				}
 			}
 			else

@@ -116,21 +116,24 @@ public class MenuTests
         Scene.New();
         Scene.Singletons(level: 2);
         for (int i = 0; i < 6; i++) GameResources.instance.GameWeapons.Add(new Weapon { Name = "W" + i });
+        ConnectMenu.instance.Loadout.Add(new Weapon { Name = "W3" });
         WeaponSlot[] slots = { Slot(0, 1), Slot(1, 1), Slot(2, 2), Slot(3, 1), Slot(4, 3), Slot(5, 1, "Full version only") };
         Scene.Frames(1);
         Assert.False(slots[2].Lock.activeSelf);
         Assert.True(slots[4].Lock.activeSelf);
         Assert.Same(slots[4].locked, slots[4].GetComponent<Image>().sprite);
 
-        for (int i = 0; i < 4; i++) Click(slots[i]);
-        Assert.Equal(new[] { "W0", "W1", "W2" }, ConnectMenu.instance.Loadout.ConvertAll(w => w.Name));
+        Click(slots[3]);
+        Assert.Empty(ConnectMenu.instance.Loadout);
+        for (int i = 3; i >= 0; i--) Click(slots[i]);
+        Assert.Equal(new[] { "W3", "W2", "W1" }, ConnectMenu.instance.Loadout.ConvertAll(w => w.Name));
         Scene.Frames(1);
         Assert.Equal("You can't equip more than 3 weapons at the same time!", Scene.Feedback);
 
         Click(slots[1]);
         Click(slots[4]);
         Scene.Frames(1);
-        Assert.Equal(new[] { "W0", "W2" }, ConnectMenu.instance.Loadout.ConvertAll(w => w.Name));
+        Assert.Equal(new[] { "W3", "W2" }, ConnectMenu.instance.Loadout.ConvertAll(w => w.Name));
         Assert.Equal("Requirement:\nRank 3", Scene.Feedback);
 
         Click(slots[5]);
