@@ -354,7 +354,7 @@ public class HelicopterBehaviour: Photon.MonoBehaviour
 					// Ramming damage skips teammates and scales with speed: 25 per unit of speed,
 					// so hitting at 4 units per second deals 100.
 					if((string)PhotonNetwork.player.customProperties["TeamName"]!=
-					   (string)c.gameObject.GetComponent<PlayerNetworkController>().photonView.owner.customProperties["TeamName"])
+					   (string)c.gameObject.GetComponentInParent<PlayerNetworkController>().photonView.owner.customProperties["TeamName"])
 					{
 						c.gameObject.GetComponentInParent<PlayerDamage>().TotalDamage(25 * r.velocity.magnitude, PhotonNetwork.player);
 					}

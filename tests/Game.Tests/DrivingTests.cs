@@ -87,10 +87,12 @@ public class DrivingTests
         Assert.Equal("Cannon", copy.CurWeapon.Name);
     }
 
-    [Fact]
-    public void RammingHurtsOnlyTheOtherTeam()
+    [Theory]
+    [InlineData("Tank")]
+    [InlineData("Heli")]
+    public void RammingHurtsOnlyTheOtherTeam(string prefab)
     {
-        VehicleBehaviour tank = Drive<VehicleBehaviour>("Tank");
+        Rigidbody vehicle = Drive<Rigidbody>(prefab);
         PlayerDamage Other(string team)
         {
             GameObject g = Scene.Obj(team);
@@ -101,11 +103,13 @@ public class DrivingTests
             return d;
         }
         PlayerDamage mate = Other("Red"), enemy = Other("Blue");
-        tank.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 2);
-        Engine.Contact(tank.gameObject, mate.gameObject, Vector3.zero);
-        Engine.Contact(tank.gameObject, enemy.gameObject, Vector3.zero);
+        GameObject body = new GameObject("Body");
+        body.transform.parent = enemy.transform;
+        vehicle.velocity = new Vector3(0, 0, 2);
+        Engine.Contact(vehicle.gameObject, mate.gameObject, Vector3.zero);
+        Engine.Contact(vehicle.gameObject, body, Vector3.zero);
         Assert.Equal((100f, 50f), (mate.Health, enemy.Health));
-        Engine.Contact(tank.gameObject, enemy.gameObject, Vector3.zero);
+        Engine.Contact(vehicle.gameObject, enemy.gameObject, Vector3.zero);
         Assert.Equal((1, 1), (enemy.photonView.owner.customProperties["Deaths"], PhotonNetwork.player.customProperties["Kills"]));
     }
 
