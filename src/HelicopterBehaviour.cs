@@ -133,6 +133,10 @@ public class HelicopterBehaviour: Photon.MonoBehaviour
                         for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                         {
                             GameObject g = PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position), 0);
+                            if (g.GetComponent<Bullet>() != null)
+                            {
+                                g.GetComponent<Bullet>().doDamage = true;
+                            }
                         }
                     }
                     timer = 0f;

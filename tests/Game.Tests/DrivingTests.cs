@@ -131,6 +131,11 @@ public class DrivingTests
         Scene.Frames(6);
         Input.SetMouseButton(0, false);
         Assert.True(Assert.Single(Shots()).doDamage);
+        Input.Press(KeyCode.Alpha2);
+        Input.SetMouseButton(0, true);
+        Scene.Frames(6);
+        Input.SetMouseButton(0, false);
+        Assert.True(Array.Find(Shots(), b => b.name == "Rocket(Clone)").doDamage);
         Assert.True(heli.GetComponent<AudioSource>().isPlaying);
         HelicopterController copy = CopyOwnedByBob<HelicopterBehaviour>("Heli", heli).GetComponent<HelicopterController>();
         Assert.Equal((900f, 450f, "Red"), (copy.MainRotorController.RotarSpeed, copy.SubRotorController.RotarSpeed, copy.GetComponent<HelicopterBehaviour>().teamName));
