@@ -62,7 +62,7 @@ public class VehicleDamage : Photon.MonoBehaviour
                     v.origin.NotifyVehicleDestroyed();
                 }
 
-                if (v.PlayerInside != null)
+                if (v.PlayerInside != null && v.IsBeingDriven)
                 {
                     v.PlayerInside.GetComponent<PlayerDamage>().TotalDamageWithoutRagdoll(10000);
                     v.ExitVehicle();
@@ -78,7 +78,7 @@ public class VehicleDamage : Photon.MonoBehaviour
                     h.origin.NotifyVehicleDestroyed();
                 }
 
-                if (h.PlayerInside != null)
+                if (h.PlayerInside != null && h.IsBeingDriven)
                 {
                     h.PlayerInside.GetComponent<PlayerDamage>().TotalDamageWithoutRagdoll(10000);
                     h.ExitVehicle();
@@ -137,7 +137,7 @@ public class VehicleDamage : Photon.MonoBehaviour
         {
             if (v != null)
             {
-                if (v.PlayerInside != null)
+                if (v.PlayerInside != null && v.IsBeingDriven)
                 {
                     v.PlayerInside.GetComponent<PlayerDamage>().TotalDamageWithoutRagdoll(10000, damager);
                     v.ExitVehicle();
@@ -152,7 +152,7 @@ public class VehicleDamage : Photon.MonoBehaviour
 
             if (h != null)
             {
-                if (h.PlayerInside != null)
+                if (h.PlayerInside != null && h.IsBeingDriven)
                 {
                     h.PlayerInside.GetComponent<PlayerDamage>().TotalDamageWithoutRagdoll(10000, damager);
                     h.ExitVehicle();

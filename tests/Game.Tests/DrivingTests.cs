@@ -147,12 +147,19 @@ public class DrivingTests
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void AWreckedVehicleKillsItsDriverOnce(bool byBob)
+    [InlineData(true, false)]
+    [InlineData(false, false)]
+    [InlineData(true, true)]
+    [InlineData(false, true)]
+    public void AWreckedVehicleKillsItsDriverOnce(bool byBob, bool exited)
     {
         VehicleBehaviour tank = Drive<VehicleBehaviour>("Tank");
         PlayerNetworkController me = Me;
+        if (exited)
+        {
+            Scene.Frames(5);
+            World.PressE();
+        }
         PhotonPlayer bob = PhotonNetwork.AddPlayer("Bob", null);
         VehicleDamage d = tank.GetComponent<VehicleDamage>();
         d.ApplyDamage(30);
@@ -162,12 +169,13 @@ public class DrivingTests
             if (byBob) d.ApplyDamage(70, bob);
             else d.ApplyDamage(70);
         }
-        Assert.Equal((1, byBob ? 1 : (object)null), (PhotonNetwork.player.customProperties["Deaths"], bob.customProperties["Kills"]));
+        Assert.Equal((exited ? 0 : 1, byBob && !exited ? 1 : (object)null), (PhotonNetwork.player.customProperties["Deaths"], bob.customProperties["Kills"]));
         Assert.Equal(CameraMode.Player, VehicleDetector.instance.mode);
-        Assert.False(me.Body.activeSelf);
+        Assert.Equal(exited, me.Body.activeSelf);
         Assert.Empty(RoomMultiplayerMenu.instance.ActiveVehicles);
         Scene.Frames(1);
-        Assert.True(tank == null && me == null);
+        Assert.True(tank == null && (me == null) != exited);
+        if (exited) Near(new Vector3(-5, 0, 5), me.transform.position);
         Assert.Equal((1, 0), (Count("Wreck(Clone)"), Count("Ragdoll(Clone)")));
         Assert.Empty(VehicleHandler.instance.Vehicles);
     }
