@@ -84,7 +84,7 @@ public class HelicopterBehaviour: Photon.MonoBehaviour
 			for (int i = 0; i < Weapons.Count; i++)
             {
 				// Number keys 1 to 9 select weapons by index; weapons past the ninth have no key.
-				if (Input.GetKeyDown((i + 1).ToString()))
+				if (i < 9 && Input.GetKeyDown((i + 1).ToString()))
                 {
 					if (CurrentWeapon != i)
 						if (Weapons[i] != null)

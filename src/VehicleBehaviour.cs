@@ -125,7 +125,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 
         for (int i = 0; i < Weapons.Count; i++)
         {
-            if (Input.GetKeyDown((i + 1).ToString()))
+            if (i < 9 && Input.GetKeyDown((i + 1).ToString()))
             {
                 if (Weapons[i] != null && CurrentWeapon != i)
                 {

@@ -18,8 +18,10 @@ namespace UnityEngine
         public static Vector3 mousePosition;
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        /// <summary>As in Unity, a name that is no key (such as "10") throws.</summary>
         public static bool GetKeyDown(string name) =>
-            down.Contains(name.Length == 1 && char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : Enum.Parse<KeyCode>(name, true));
+            down.Contains(name.Length == 1 && char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0')
+                : char.IsDigit(name[0]) ? throw new ArgumentException("Input Key named: " + name + " is unknown") : Enum.Parse<KeyCode>(name, true));
         public static bool GetMouseButton(int button) => buttons.Contains(button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
 

@@ -35,6 +35,7 @@ public class DrivingTests
     public void DrivingTurnsFiresAndExits()
     {
         VehicleBehaviour tank = Drive<VehicleBehaviour>("Tank");
+        tank.Weapons.AddRange(new VehicleWeaponSet[8]);
         World.PressE();
         Assert.True(tank.IsBeingDriven);
         Assert.True(tank.GetComponent<RCCCarControllerV2>().engineRunning);
@@ -125,6 +126,7 @@ public class DrivingTests
         Assert.Equal(RigidbodyConstraints.None, high.GetComponent<Rigidbody>().constraints);
 
         World.PressE();
+        heli.Weapons.AddRange(new VehicleWeaponSet[8]);
         heli.GetComponent<HelicopterController>().MainRotorController.RotarSpeed = 900;
         heli.GetComponent<HelicopterController>().SubRotorController.RotarSpeed = 450;
         Input.SetMouseButton(0, true);
