@@ -248,6 +248,7 @@ public class VehicleDetector : MonoBehaviour {
 											{
 												vb.EnterVehicle();
 												vb.teamName = (string)PhotonNetwork.player.customProperties["TeamName"];
+												GetComponent<FPSMouseLook>().enabled = false;
 												transform.GetComponentInParent<PlayerNetworkController>().photonView.RPC("SetOnVehicle", PhotonTargets.AllBuffered, vb.photonView.viewID);
 												vb.PlayerInside = transform.root.gameObject;
 												controller.enabled = false;
@@ -278,6 +279,7 @@ public class VehicleDetector : MonoBehaviour {
 												if(vb.photonView.isMine)
 												{
 													vb.EnterVehicle();
+													GetComponent<FPSMouseLook>().enabled = false;
 													transform.GetComponentInParent<PlayerNetworkController>().photonView.RPC("SetOnVehicle", PhotonTargets.AllBuffered, vb.photonView.viewID);
 													vb.PlayerInside = transform.root.gameObject;
 													controller.enabled = false;

@@ -85,14 +85,18 @@ public class VehicleTests
     [InlineData(true, true)]
     public void OnlyTheTeamEntersUnlessStealingIsOn(bool stealing, bool enters)
     {
+        foreach (bool required in new[] { false, true })
         foreach (string prefab in new[] { "Tank", "Heli" })
         {
             World.New();
             RoomMultiplayerMenu.instance.AllowVehicleStealing = stealing;
             dynamic v = prefab == "Tank" ? Facing<VehicleBehaviour>(prefab, 5, "Blue") : Facing<HelicopterBehaviour>(prefab, 5, "Blue");
+            if (required) ((Component)v).gameObject.AddComponent<LevelRequirement>().Level = 1;
             World.PressE();
+            Scene.Frames(1);
             Assert.Equal(enters, (bool)v.IsBeingDriven);
             Assert.Equal(stealing ? "Red" : "Blue", (string)v.teamName);
+            Assert.Equal(!enters, VehicleDetector.instance.GetComponent<FPSMouseLook>().enabled);
         }
         Assert.Equal(enters ? CameraMode.HelicopterChase : CameraMode.Player, VehicleDetector.instance.mode);
     }
@@ -137,6 +141,7 @@ public class VehicleTests
         Scene.Frames(1);
         World.PressE();
         Assert.True(tank.IsBeingDriven);
+        Assert.False(VehicleDetector.instance.GetComponent<FPSMouseLook>().enabled);
     }
 
     static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f, $"{expected} != {actual}");
