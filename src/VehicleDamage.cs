@@ -53,7 +53,7 @@ public class VehicleDamage : Photon.MonoBehaviour
             }
         }
 
-        if (Health <= 0)
+        if (Health <= 0 && Health + damage > 0) //Only the hit that takes the health to zero, not later ones before the destroy arrives
         {
             if (v != null)
             {
@@ -133,7 +133,7 @@ public class VehicleDamage : Photon.MonoBehaviour
             }
         }
 
-        if (Health <= 0)
+        if (Health <= 0 && Health + damage > 0) //Only the hit that takes the health to zero, not later ones before the destroy arrives
         {
             if (v != null)
             {

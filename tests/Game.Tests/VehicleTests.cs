@@ -41,6 +41,23 @@ public class VehicleTests
     }
 
     [Fact]
+    public void LateHitsOnAWreckDoNotPutOffTheRespawn()
+    {
+        World.New();
+        Point(new Vector3(0, 0, 100), 0);
+        Scene.Frames(1);
+        // Bob took the tank; with no stream from him yet, his copy here eases away to the origin.
+        VehicleDamage bobs = Tanks()[0].GetComponent<VehicleDamage>();
+        bobs.photonView.owner = PhotonNetwork.AddPlayer("Bob", null);
+        Scene.Frames(5);
+        bobs.ApplyDamage(100);
+        Scene.Frames(15);
+        bobs.ApplyDamage(10);
+        Scene.Frames(10);
+        Assert.Equal(2, Tanks().Length);
+    }
+
+    [Fact]
     public void NothingSpawnsOnAClientThatIsNotMaster()
     {
         World.New();
