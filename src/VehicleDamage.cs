@@ -24,6 +24,7 @@ public class VehicleDamage : Photon.MonoBehaviour
 
     public void ApplyDamage(float damage, PhotonPlayer damager)
     {
+        fadeValue = 2f; //Hit marker for the damager, drawn where he does not own the vehicle
         photonView.RPC("GetVehicleDamage", PhotonTargets.AllBuffered, damage, damager);
     }
 
