@@ -267,7 +267,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
         AmmoDisplay.instance.mode = AmmoDisplayMode.Vehicle;
         EnterTimer = 0;
         Settings.instance.Sensitivity = 0;
-        SetLayerReprocically(transform, 2);
+        SetLayerRecursively(transform, 2);
         if (RoomMultiplayerMenu.instance.ActiveVehicles.Find(v => v.name == kind.name) == null)
             RoomMultiplayerMenu.instance.ActiveVehicles.Add(kind);
 
@@ -281,13 +281,13 @@ public class VehicleBehaviour : Photon.MonoBehaviour
         controller.StartCoroutine(controller.StartEngine());
     }
 
-    void SetLayerReprocically(Transform origin, int layer)
+    void SetLayerRecursively(Transform origin, int layer)
     {
         origin.gameObject.layer = layer;
 
         foreach (Transform T in origin)
         {
-            SetLayerReprocically(T, layer);
+            SetLayerRecursively(T, layer);
         }
     }
 
@@ -313,7 +313,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
             AmmoDisplay.instance.mode = AmmoDisplayMode.Player;
             Settings.instance.Sensitivity = Settings.instance.OriginalSensitivity;
             Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
-            SetLayerReprocically(transform, 0);
+            SetLayerRecursively(transform, 0);
             controller.engineRunning = false;
             IsShooting = false;
 
@@ -323,7 +323,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
         }
         else
         {
-            SetLayerReprocically(transform, 0);
+            SetLayerRecursively(transform, 0);
         }
 
 
