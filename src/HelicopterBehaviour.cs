@@ -116,7 +116,7 @@ public class HelicopterBehaviour: Photon.MonoBehaviour
                         StartCoroutine(AnimateMuzzleFlash());
                         for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                         {
-							GameObject g = (GameObject)Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
+							GameObject g = Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
 							Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[i].position);
                             if (g.GetComponent<Bullet>() != null)
                             {
@@ -216,7 +216,7 @@ public class HelicopterBehaviour: Photon.MonoBehaviour
                 {
                     for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                     {
-                        GameObject g = (GameObject)Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
+                        Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
 						Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[i].position);
                        
                     }

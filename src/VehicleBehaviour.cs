@@ -102,10 +102,6 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 
         if (Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out hit, Mathf.Infinity))
         {
-            Quaternion rot = Quaternion.LookRotation(turret.transform.position - hit.point);
-
-            rot.eulerAngles = new Vector3(0, rot.eulerAngles.y, rot.eulerAngles.z);
-
             lastHitPoint = hit.point - Vector3.up * 1f;
 
 
@@ -149,9 +145,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
                     for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                     {
 
-                        GameObject instantiatedObject;
-
-                        instantiatedObject = Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastHitPoint - CurWeapon.ShootPos[i].position));
+                        GameObject instantiatedObject = Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastHitPoint - CurWeapon.ShootPos[i].position));
               
                         Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[i].position);
                         if (instantiatedObject.GetComponent<Bullet>() != null)
@@ -169,9 +163,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
                     {
 
 
-                        GameObject instantiatedObject;
-
-                        instantiatedObject = PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastHitPoint - CurWeapon.ShootPos[i].position), 0);
+                        GameObject instantiatedObject = PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastHitPoint - CurWeapon.ShootPos[i].position), 0);
                         if (instantiatedObject.GetComponent<Bullet>() != null)
                         {
                             instantiatedObject.GetComponent<Bullet>().doDamage = true;
@@ -239,9 +231,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
                     for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                     {
 
-                        GameObject instantiatedObject;
-
-                        instantiatedObject = Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, CurWeapon.ShootPos[i].rotation);
+                        Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, CurWeapon.ShootPos[i].rotation);
 
                         Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[i].position);
                     }

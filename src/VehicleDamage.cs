@@ -194,7 +194,6 @@ public class VehicleDamage : Photon.MonoBehaviour
 
     void OnGUI()
     {
-        Rect x = new Rect(Screen.width - 110, Screen.height - 55, 100f, 45f);
         if (photonView.isMine)
         {
             GUI.skin = guiSKin;

@@ -394,13 +394,12 @@ public class VehicleDetector : MonoBehaviour {
 			
 			if(mode == CameraMode.VehicleChase)
 			{
-				Vector3 pos = Vector3.zero;
 				// In VehicleChase, CurrentVehicle must carry a VehicleBehaviour with a turret.
 				VehicleBehaviour vb = CurrentVehicle.GetComponent<VehicleBehaviour>();
 				
 				// Camera sits 8 back, 2 left and 2 up from the turret, so it follows turret aim.
 				// Example: turret at (0,0,0) facing +z with right +x gives (-2,2,-8).
-				pos = vb.turret.transform.position - (vb.turret.transform.forward*8f) - (vb.turret.transform.right*2f) + Vector3.up*2f;
+				Vector3 pos = vb.turret.transform.position - (vb.turret.transform.forward*8f) - (vb.turret.transform.right*2f) + Vector3.up*2f;
 				
 				transform.position = pos;
 
@@ -420,11 +419,10 @@ public class VehicleDetector : MonoBehaviour {
 				// Mouse look is switched off every frame while in HelicopterChase.
 				GetComponent<FPSMouseLook>().enabled = false;
 				
-				Vector3 pos = Vector3.zero;
 				// Offset uses world up, not the helicopter's up, so height does not change as it
 				// tilts. Example: heli at (0,10,0) facing +z with VerticalOffset 7 gives
 				// (0,17,-6).
-				pos = CurrentVehicle.transform.position - (CurrentVehicle.transform.forward*6f) + Vector3.up*VerticalOffset;
+				Vector3 pos = CurrentVehicle.transform.position - (CurrentVehicle.transform.forward*6f) + Vector3.up*VerticalOffset;
 				
 				RaycastHit hitTemp;
 				Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
