@@ -174,8 +174,8 @@ public class VehicleDetector : MonoBehaviour {
 									{
 										if(hb.photonView.isMine)
 										{
-											hit.collider.GetComponentInParent<HelicopterBehaviour>().EnterVehicle();
-											hit.collider.GetComponentInParent<HelicopterBehaviour>().teamName = (string)PhotonNetwork.player.customProperties["TeamName"];
+											hb.EnterVehicle();
+											hb.teamName = (string)PhotonNetwork.player.customProperties["TeamName"];
 											transform.GetComponentInParent<PlayerNetworkController>().photonView.RPC("SetOnVehicle", PhotonTargets.AllBuffered, hb.photonView.viewID);
 											hb.PlayerInside = transform.root.gameObject;
 											controller.enabled = false;
@@ -206,7 +206,7 @@ public class VehicleDetector : MonoBehaviour {
 										{
 											if(hb.photonView.isMine)
 											{
-												hit.collider.GetComponentInParent<HelicopterBehaviour>().EnterVehicle();
+												hb.EnterVehicle();
 												transform.GetComponentInParent<PlayerNetworkController>().photonView.RPC("SetOnVehicle", PhotonTargets.AllBuffered, hb.photonView.viewID);
 												hb.PlayerInside = transform.root.gameObject;
 												controller.enabled = false;
@@ -311,8 +311,8 @@ public class VehicleDetector : MonoBehaviour {
 										{
 											if(hb.photonView.isMine)
 											{
-												hit.collider.GetComponentInParent<HelicopterBehaviour>().EnterVehicle();
-												hit.collider.GetComponentInParent<HelicopterBehaviour>().teamName = (string)PhotonNetwork.player.customProperties["TeamName"];
+												hb.EnterVehicle();
+												hb.teamName = (string)PhotonNetwork.player.customProperties["TeamName"];
 												transform.GetComponentInParent<PlayerNetworkController>().photonView.RPC("SetOnVehicle", PhotonTargets.AllBuffered, hb.photonView.viewID);
 												hb.PlayerInside = transform.root.gameObject;
 												controller.enabled = false;
@@ -342,7 +342,7 @@ public class VehicleDetector : MonoBehaviour {
 											{
 												if(hb.photonView.isMine)
 												{
-													hit.collider.GetComponentInParent<HelicopterBehaviour>().EnterVehicle();
+													hb.EnterVehicle();
 													transform.GetComponentInParent<PlayerNetworkController>().photonView.RPC("SetOnVehicle", PhotonTargets.AllBuffered, hb.photonView.viewID);
 													hb.PlayerInside = transform.root.gameObject;
 													controller.enabled = false;
